@@ -12,7 +12,7 @@ using UnityEngine.XR;
 public class Scene
 {
     //Texts of each row of the result panel
-    public static readonly string[] Values = { "value_r", "value_l", "value_r_pain", "value_l_pain" };
+    static readonly string[] Values = { "value_r", "value_l", "value_r_pain", "value_l_pain" };
 
     public readonly AmplitudeManager Manager;
     public readonly ControllerManager Right, Left, RightOVR, LeftOVR;
