@@ -61,10 +61,10 @@ public class ApplyFullscreen : MonoBehaviour
         int hwnd = GetForegroundWindow();
 
         //Get the resolutin of the screen
-        int width = Screen.width;
+        int width = Screen.currentResolution.width;
         // The window is set to windowed mode at the screen size and placed at the origin before
         // being maximised.
-        int height = Screen.height;
+        int height = Screen.currentResolution.height;
 
         //Set the resolution in windowed mode
         Screen.SetResolution(width , height, false);
